@@ -5,7 +5,6 @@ using mvvm;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using ItemPMT_Editor.Common;
-using ItemPMT_Editor.Model;
 using ItemPMT_Editor.ViewModel.Extra;
 
 namespace ItemPMT_Editor.ViewModel.Combination
