@@ -123,17 +123,33 @@ namespace ItemPMT_Editor.Common
         /// <summary>SFXHitVM's groups, in the order of its class values.</summary>
         public static List<string> HitSFXGroupList = new List<string> { "Force", "Hunter", "Ranger" };
 
-        public static ObservableCollection<string> AttackAnimationList = Numbered("Animation", 19);
-
-        public static ObservableCollection<string> SpecialTypeList = Numbered("Special type", 14);
-
-        public static ObservableCollection<string> UnitStatList = Numbered("Stat", 40);
-
-        private static ObservableCollection<string> Numbered(string name, int count)
+        /// <summary>A weapon group's animation, named by the kind of weapon that uses it.</summary>
+        public static ObservableCollection<string> AttackAnimationList = new ObservableCollection<string>
         {
-            ObservableCollection<string> list = new ObservableCollection<string>();
-            for (int i = 0; i < count; i++) list.Add(name + " " + i);
-            return list;
-        }
+            "Knuckle", "Saber", "Sword", "Dagger", "Partisan", "Slicer", "Handgun", "Rifle", "Mechgun",
+            "Shot", "Cane", "Rod", "Wand", "Claw", "Double saber", "Twin swords", "Katana", "Launcher",
+            "Card"
+        };
+
+        /// <summary>A special's kind, named by the specials of that kind.</summary>
+        public static ObservableCollection<string> SpecialTypeList = new ObservableCollection<string>
+        {
+            "None", "HP steal", "TP steal", "EXP steal", "Charge", "Spirit", "Berserk", "Freeze",
+            "Paralysis", "Fire", "Lightning", "Instant death", "Confusion", "HP cut"
+        };
+
+        /// <summary>
+        /// A unit's stat, named by the units that raise it; a value no unit uses is named by its
+        /// number, and 39 is the stat of units that raise none.
+        /// </summary>
+        public static ObservableCollection<string> UnitStatList = new ObservableCollection<string>
+        {
+            "Power", "Mind", "Arm", "Legs", "HP", "TP", "Body", "Luck", "Ability", "Resist fire",
+            "Resist cold", "Resist shock", "Resist light", "Resist dark", "All resist", "HP restore",
+            "TP restore", "PB", "Technique", "Battle", "Stat 20", "Stat 21", "Cure poison",
+            "Cure paralysis", "Cure shock", "Cure slow", "Cure confusion", "Cure freeze", "Stat 28",
+            "Stat 29", "Stat 30", "Stat 31", "Stat 32", "Stat 33", "Stat 34", "Stat 35", "Stat 36",
+            "Stat 37", "Stat 38", "None"
+        };
     }
 }

@@ -108,7 +108,7 @@ namespace ItemPMT_Editor.ViewModel.Mag
         public sbyte PB
         {
             get { return this.pb; }
-            set { this.pb = value; OnPropertyChanged("PB"); }
+            set { this.pb = value; OnPropertyChanged("PB"); OnPropertyChanged("PBString"); }
         }
 
         public byte Activation
@@ -120,49 +120,49 @@ namespace ItemPMT_Editor.ViewModel.Mag
         public byte PBFull
         {
             get { return this.pbFull; }
-            set { this.pbFull = value; OnPropertyChanged("PBFull"); }
+            set { this.pbFull = value; OnPropertyChanged("PBFull"); OnPropertyChanged("PBFullString"); }
         }
 
         public byte LowHP
         {
             get { return this.lowHP; }
-            set { this.lowHP = value; OnPropertyChanged("LowHP"); }
+            set { this.lowHP = value; OnPropertyChanged("LowHP"); OnPropertyChanged("LowHPString"); }
         }
 
         public byte Death
         {
             get { return this.death; }
-            set { this.death = value; OnPropertyChanged("Death"); }
+            set { this.death = value; OnPropertyChanged("Death"); OnPropertyChanged("DeathString"); }
         }
 
         public byte Boss
         {
             get { return this.boss; }
-            set { this.boss = value; OnPropertyChanged("Boss"); }
+            set { this.boss = value; OnPropertyChanged("Boss"); OnPropertyChanged("BossString"); }
         }
 
         public byte PBFullBoost
         {
             get { return this.pbFullBoost; }
-            set { this.pbFullBoost = value; OnPropertyChanged("PBFullBoost"); }
+            set { this.pbFullBoost = value; OnPropertyChanged("PBFullBoost"); OnPropertyChanged("PBFullBoostString"); }
         }
 
         public byte LowHPBoost
         {
             get { return this.lowHPBoost; }
-            set { this.lowHPBoost = value; OnPropertyChanged("LowHPBoost"); }
+            set { this.lowHPBoost = value; OnPropertyChanged("LowHPBoost"); OnPropertyChanged("LowHPBoostString"); }
         }
 
         public byte DeathBoost
         {
             get { return this.deathBoost; }
-            set { this.deathBoost = value; OnPropertyChanged("DeathBoost"); }
+            set { this.deathBoost = value; OnPropertyChanged("DeathBoost"); OnPropertyChanged("DeathBoostString"); }
         }
 
         public byte BossBoost
         {
             get { return this.bossBoost; }
-            set { this.bossBoost = value; OnPropertyChanged("BossBoost"); }
+            set { this.bossBoost = value; OnPropertyChanged("BossBoost"); OnPropertyChanged("BossBoostString"); }
         }
 
         public BitFlags Class
