@@ -6,8 +6,11 @@ using ItemPMT_Editor.ViewModel;
 using ItemPMT_Editor.ViewModel.Armor;
 using ItemPMT_Editor.ViewModel.Attack_Animation;
 using ItemPMT_Editor.ViewModel.Combination;
+using ItemPMT_Editor.ViewModel.Mag;
+using ItemPMT_Editor.ViewModel.Tech_Boost;
 using ItemPMT_Editor.ViewModel.Tool;
 using ItemPMT_Editor.ViewModel.Weapon;
+using ItemPMT_Editor.ViewModel.Weapon_Range;
 using Xunit;
 
 public class TableTests
@@ -78,6 +81,48 @@ public class TableTests
         Assert.Equal(20, armor.ReqLevel);
         Assert.Equal("Barrier", armor.Name);
         Assert.Equal(armorData, armor.Get(true));
+    }
+
+    [Fact]
+    public void RecordsShowShiftedValuesAndWriteTheFileValuesBack()
+    {
+        ItemPMT ipmt = Tables.NewItemPMT();
+
+        // Techniques are stored one lower (0xFF for none) and boosts as float multipliers.
+        byte[] boost = new byte[TechBoostPMT.Size];
+        boost[0] = 0xFF;
+        boost[8] = 18;
+        BitConverter.GetBytes(1.25f).CopyTo(boost, 12);
+        boost[16] = 0;
+        TechBoostPMT techBoost = new TechBoostPMT(ipmt);
+        techBoost.Set(boost);
+        Assert.Equal(C.None, techBoost.Tech1String);
+        Assert.Equal("Megid", techBoost.Tech2String);
+        Assert.Equal("Foie", techBoost.Tech3String);
+        Assert.Equal(125u, techBoost.Boost2);
+        Assert.Equal(boost, techBoost.Get());
+
+        // A mag's PB is stored one lower, and its model and texture without their offsets.
+        byte[] mag = new byte[MagPMT.Size];
+        BitConverter.GetBytes((short)2).CopyTo(mag, 4);
+        BitConverter.GetBytes((short)-1).CopyTo(mag, 6);
+        mag[14] = 0xFF;
+        mag[16] = 4;
+        MagPMT magRow = new MagPMT(ipmt);
+        magRow.Set(mag);
+        Assert.Equal(0x111, magRow.Model);
+        Assert.Equal(-1, magRow.Texture);
+        Assert.Equal("None", magRow.PBString);
+        Assert.Equal("Shifta + Deband", magRow.PBFullString);
+        Assert.Equal(mag, magRow.Get());
+
+        // Angles are stored in 65536ths of a turn.
+        byte[] range = new byte[WeaponRangePMT.Size];
+        BitConverter.GetBytes(16384).CopyTo(range, 8);
+        WeaponRangePMT rangeRow = new WeaponRangePMT();
+        rangeRow.Set(range);
+        Assert.Equal(90u, rangeRow.HAngle);
+        Assert.Equal(range, rangeRow.Get());
     }
 
     private static byte[] Combination(uint use, uint equip, uint result)
