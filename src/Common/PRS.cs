@@ -119,17 +119,11 @@ namespace ItemPMT_Editor.Common
                 else if (bestLength >= 3)
                 {
                     w.Bit(0); w.Bit(1);
+                    // Sizes up to 9 fit in the word's low bits; longer ones go in a byte after it.
                     int word = (bestOffset + 0x2000) << 3;
-                    if (bestLength <= 9)
-                    {
-                        word |= bestLength - 2;
-                        w.Byte(word); w.Byte(word >> 8);
-                    }
-                    else
-                    {
-                        w.Byte(word); w.Byte(word >> 8);
-                        w.Byte(bestLength - 1);
-                    }
+                    if (bestLength <= 9) word |= bestLength - 2;
+                    w.Byte(word); w.Byte(word >> 8);
+                    if (bestLength > 9) w.Byte(bestLength - 1);
                     step = bestLength;
                 }
                 else

@@ -29,12 +29,9 @@ namespace ItemPMT_Editor.Common
         /// </summary>
         public void LoadUnitxt(string path, bool japanese)
         {
-            string file = path + (japanese ? "unitxt_j.prs" : "unitxt_e.prs");
-            if (!File.Exists(file)) return;
-
             try
             {
-                byte[] data = PRS.Decompress(File.ReadAllBytes(file));
+                byte[] data = PRS.Decompress(File.ReadAllBytes(path + (japanese ? "unitxt_j.prs" : "unitxt_e.prs")));
                 int lists = BitConverter.ToInt32(data, 0);
                 int[] counts = new int[lists];
                 for (int i = 0; i < lists; i++) counts[i] = BitConverter.ToInt32(data, 4 + i * 4);
