@@ -324,6 +324,7 @@ namespace ItemPMT_Editor.ViewModel.Armor {
 				EVPRange + C.Comma +
 				StatBoost + C.Comma +
 				TechBoost + C.Comma +
+				Unknown1 + C.Comma +
 				Unknown2 +
 				"";
 		}

@@ -79,8 +79,8 @@ namespace ItemPMT_Editor.ViewModel.Armor {
 				case 2:
 					try {
 						byte[] a = Convert.FromBase64String(Clipboard.GetText());
-						// Buffers shorter than Size are rejected before Set reads anything.
-						if (a != null && a.Length >= ArmorPMT.Size)
+						// Buffers without the star byte are rejected before Set reads anything.
+						if (a != null && a.Length > ArmorPMT.Size)
 							SelectedRow.Set(a, true);
 						else
 							MessageBox.Show("Row data size doesn't match ArmorPMT data size", "Error", MessageBoxButton.OK, MessageBoxImage.Stop);

@@ -176,10 +176,9 @@ namespace ItemPMT_Editor.ViewModel.Weapon
                     try
                     {
                         Byte[] data = Convert.FromBase64String(Clipboard.GetText());
-                        // The check only requires Size bytes, yet the paste reads the star byte
-                        // too. A base-size record without it therefore throws and is reported as a
-                        // paste error.
-                        if (data == null || data.Length < WeaponPMT.Size) MessageBox.Show("Row data size doesn't match WeaponPMT data size", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                        // The paste reads the star byte too, so a record without it is rejected
+                        // before any field changes.
+                        if (data == null || data.Length <= WeaponPMT.Size) MessageBox.Show("Row data size doesn't match WeaponPMT data size", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                         else SelectedRow.Set(data, true);
                     }
                     catch

@@ -91,12 +91,11 @@ namespace ItemPMT_Editor.ViewModel.Weapon_Range
             i += 4;
             Array.Copy(BitConverter.GetBytes(VDistance), 0, data, i, 4);
             i += 4;
-            // Converts degrees back to 65536 units per turn. The uint divide truncates before
-            // Math.Round, so 1 degree becomes 181 rather than 182. A round trip can therefore
-            // shift a stored angle slightly.
-            Array.Copy(BitConverter.GetBytes((uint)Math.Round((float)(HAngle * 65536u / 360u), MidpointRounding.AwayFromZero)), 0, data, i, 4);
+            // Converts degrees back to 65536 units per turn, dividing in float so that Math.Round
+            // sees the fraction: 1 degree becomes 182.
+            Array.Copy(BitConverter.GetBytes((uint)Math.Round((float)(HAngle * 65536u) / 360u, MidpointRounding.AwayFromZero)), 0, data, i, 4);
             i += 4;
-            Array.Copy(BitConverter.GetBytes((uint)Math.Round((float)(VAngle * 65536u / 360u), MidpointRounding.AwayFromZero)), 0, data, i, 4);
+            Array.Copy(BitConverter.GetBytes((uint)Math.Round((float)(VAngle * 65536u) / 360u, MidpointRounding.AwayFromZero)), 0, data, i, 4);
             i += 4;
             Array.Copy(BitConverter.GetBytes(Targets), 0, data, i, 4);
             i += 4;
