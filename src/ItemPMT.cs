@@ -1216,6 +1216,7 @@ namespace ItemPMT_Editor.ViewModel
                 MagVM.Set(block);
 
                 //Handle Tools
+                ToolVM.Group.Clear();
                 for (i = 0; i < ptr_tool.Length; i++)
                 {
                     ToolGroup tg = new ToolGroup(this);
@@ -1231,6 +1232,7 @@ namespace ItemPMT_Editor.ViewModel
                 }
 
                 //Handle Weapons
+                WeaponVM.Group.Clear();
                 for (i = 0; i < ptr_w.Length; i++)
                 {
                     WeaponGroup wg = new WeaponGroup(this);
@@ -1254,6 +1256,7 @@ namespace ItemPMT_Editor.ViewModel
                 CombinationVM.Set(block);
 
                 //Handle Unwrap
+                UnwrapVM.Group.Clear();
                 for (i = 0; i < ptr_unwrap.Length; i++)
                 {
                     UnwrapGroup up = new UnwrapGroup(this);

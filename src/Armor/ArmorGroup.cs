@@ -46,6 +46,7 @@ namespace ItemPMT_Editor.ViewModel.Armor
 
         public void Set(byte[] data)
         {
+            this.List.Clear();
             int bitPosition;
             // Trailing bytes shorter than one record are ignored.
             int count = data.Length / ArmorPMT.Size;

@@ -71,6 +71,7 @@ namespace ItemPMT_Editor.ViewModel.Attack_Animation
 
         public void Set(byte[] data)
         {
+            this.List.Clear();
             // data must hold at least 238 bytes; any bytes beyond that are ignored.
             for (int i = 0; i < PMTCount; i++)
             {

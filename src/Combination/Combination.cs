@@ -336,6 +336,7 @@ namespace ItemPMT_Editor.ViewModel.Combination
 
         public void Set(byte[] data)
         {
+            this.List.Clear();
             int bitPosition;
             // Trailing bytes shorter than one record are ignored.
             int count = data.Length / CombinationPMT.Size;

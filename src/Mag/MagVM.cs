@@ -88,6 +88,7 @@ namespace ItemPMT_Editor.ViewModel.Mag
 
         public void Set(byte[] data)
         {
+            this.List.Clear();
             int bitPosition = 0;
             // Integer division drops any trailing bytes shorter than one record; they are neither
             // loaded nor written back.

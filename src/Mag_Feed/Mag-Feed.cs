@@ -213,6 +213,7 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
 
         public void Set(byte[] data)
         {
+            this.Group.Clear();
             int bitPosition = 0;
 
             // Always reads exactly 8 groups; data shorter than 704 bytes makes Array.Copy throw.

@@ -55,10 +55,11 @@ namespace ItemPMT_Editor.ViewModel.Photon_Color
         }
 
         /// <summary>
-        /// Any trailing bytes short of 36 are ignored; rows are appended to the existing list.
+        /// Any trailing bytes short of 36 are ignored; the rows replace the ones already loaded.
         /// </summary>
         public void Set(byte[] data)
         {
+            this.List.Clear();
             int groups = data.Length / PhotonColorPMT.Size;
             int offset = 0;
             for (int i = 0; i < groups; i++)

@@ -66,10 +66,11 @@ namespace ItemPMT_Editor.ViewModel.Ranged_Special
         }
 
         /// <summary>
-        /// A partial record at the end is dropped; rows are appended to the existing list.
+        /// A partial record at the end is dropped; the rows replace the ones already loaded.
         /// </summary>
         public void Set(byte[] data)
         {
+            this.List.Clear();
             int groups = data.Length / RangedSpecialPMT.Size;
             int offset = 0;
             for (int i = 0; i < groups; i++)

@@ -91,11 +91,12 @@ namespace ItemPMT_Editor.ViewModel.Sale
         }
 
         /// <summary>
-        /// Expects at least GroupCount * 4 bytes, which is 165 * 4 = 660. Rows are appended, so a
-        /// second call duplicates them.
+        /// Expects at least GroupCount * 4 bytes, which is 165 * 4 = 660. A second call replaces the
+        /// rows.
         /// </summary>
         public void SetWeapon(byte[] data)
         {
+            List.Clear();
             int offset = 0;
 
             for (int i = 0; i < GroupCount; i++)

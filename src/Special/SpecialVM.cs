@@ -97,6 +97,7 @@ namespace ItemPMT_Editor.ViewModel.Special
 
         public void Set(byte[] data)
         {
+            List.Clear();
             // The IDs run consecutively. For example, if MaxWeapon is 10, rows 0, 1, 2 get IDs 9,
             // 10, 11.
             int id = ipmt.MaxWeapon - 1;

@@ -82,6 +82,7 @@ namespace ItemPMT_Editor.ViewModel.Stat_Boost
 
         public void Set(byte[] data)
         {
+            List.Clear();
             // Integer division drops any trailing bytes that do not fill a whole record. For
             // example, 20 bytes gives 3 records, and the last 2 bytes are not kept, so Get returns
             // only 18.

@@ -98,6 +98,7 @@ namespace ItemPMT_Editor.ViewModel.Tech_Boost
 
         public void Set(byte[] data)
         {
+            List.Clear();
             // Integer division drops a trailing partial record.
             int size = data.Length / TechBoostPMT.Size;
             int offset = 0;

@@ -47,11 +47,12 @@ namespace ItemPMT_Editor.ViewModel.Tech_Use
 
         /// <summary>
         /// Expects at least GroupCount * TechUsePMT.Size bytes, which is 19 * 12 = 228. Shorter
-        /// input makes Array.Copy throw. Rows are appended to List, so calling this twice
-        /// duplicates them.
+        /// input makes Array.Copy throw. The rows replace the ones already in
+        /// List.
         /// </summary>
         public void Set(byte[] data)
         {
+            List.Clear();
             int offset = 0;
 
             for (int i = 0; i < GroupCount; i++)

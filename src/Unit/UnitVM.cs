@@ -88,6 +88,7 @@ namespace ItemPMT_Editor.ViewModel.Unit
 
         public void Set(byte[] data)
         {
+            this.List.Clear();
             // Units here are read without stars, 20 bytes each. Leftover bytes are ignored.
             int count = data.Length / UnitPMT.Size;
             int i;

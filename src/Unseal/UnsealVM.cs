@@ -27,6 +27,7 @@ namespace ItemPMT_Editor.ViewModel.Unseal
 
         public void Set(byte[] data)
         {
+            this.List.Clear();
             // Any partial record at the end is dropped.
             int count = data.Length / UnsealPMT.Size;
             int i;

@@ -35,6 +35,7 @@ namespace ItemPMT_Editor.ViewModel.Weapon_Range
         /// </summary>
         public void Set(byte[] data)
         {
+            List.Clear();
             int i = 0;
             for (int x = 0; x < GroupCount; x++)
             {

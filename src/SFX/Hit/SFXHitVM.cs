@@ -61,6 +61,7 @@ namespace ItemPMT_Editor.ViewModel.SFX.Hit
         /// </summary>
         public void Set(byte[] data)
         {
+            this.Group.Clear();
             int offset = 0;
             for (int i = 0; i < GroupCount; ++i)
             {

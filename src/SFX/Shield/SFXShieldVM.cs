@@ -39,10 +39,11 @@ namespace ItemPMT_Editor.ViewModel.SFX.Shield
         }
 
         /// <summary>
-        /// Any partial record at the end is ignored; rows are appended to the existing list.
+        /// Any partial record at the end is ignored; the rows replace the ones already loaded.
         /// </summary>
         public void Set(byte[] data)
         {
+            this.List.Clear();
             int groups = data.Length / SFXShieldPMT.Size;
             int offset = 0;
             for (int i = 0; i < groups; i++)

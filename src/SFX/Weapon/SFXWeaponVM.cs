@@ -28,11 +28,12 @@ namespace ItemPMT_Editor.ViewModel.SFX.Weapon
         }
 
         /// <summary>
-        /// Trailing bytes that do not fill a whole record are dropped, and rows are appended, so
-        /// calling Set twice duplicates them.
+        /// Trailing bytes that do not fill a whole record are dropped, and the rows replace the
+        /// ones already loaded.
         /// </summary>
         public void Set(byte[] data)
         {
+            this.List.Clear();
             int groups = data.Length / SFXWeaponPMT.Size;
             int offset = 0;
             for (int i = 0; i < groups; i++)
