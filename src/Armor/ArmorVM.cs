@@ -94,7 +94,7 @@ namespace ItemPMT_Editor.ViewModel.Armor {
 
 		private void SelectedGroupChanged() {
 			// Choosing a group selects its first row.
-			if (SelectedGroup != null)
+			if (SelectedGroup != null && SelectedGroup.List.Count > 0)
 				SelectedRow = SelectedGroup.List[0];
 		}
 		private void SelectedRowChanged() {

@@ -257,6 +257,8 @@ namespace ItemPMT_Editor.ViewModel.Combination
             this.List = new ObservableCollection<CombinationPMT>(list);
             // Index must follow position or the move commands would move the wrong rows.
             for (int i = 0; i < this.List.Count; i++) this.List[i].Index = i;
+            // The selected row may now be first or last.
+            this.SelectedRowChanged();
         }
 
         public Command CAddEntry { get; set; }

@@ -66,9 +66,9 @@ namespace ItemPMT_Editor.ViewModel.Stat_Boost
                 stat1 = value;
                 OnPropertyChanged("Stat1");
 
-                // The stat byte is used directly as an index into StatBoostList, so a value at or
-                // beyond the list's count throws here while the record is being set.
-                Stat1String = PSOData.StatBoostList[Stat1];
+                // The stat byte indexes StatBoostList; a value past its end shows the
+                // out-of-bounds text.
+                Stat1String = Stat1 < PSOData.StatBoostList.Count ? PSOData.StatBoostList[Stat1] : C.out_of_bounds;
             }
         }
 
@@ -80,7 +80,7 @@ namespace ItemPMT_Editor.ViewModel.Stat_Boost
                 stat2 = value;
                 OnPropertyChanged("Stat2");
 
-                Stat2String = PSOData.StatBoostList[Stat2];
+                Stat2String = Stat2 < PSOData.StatBoostList.Count ? PSOData.StatBoostList[Stat2] : C.out_of_bounds;
             }
         }
 

@@ -67,7 +67,7 @@ namespace ItemPMT_Editor.ViewModel.Tool
         private void SelectedGroupChanged()
         {
             // Reset selected row to 0
-            if (SelectedGroup != null)
+            if (SelectedGroup != null && SelectedGroup.List.Count > 0)
             {
                 SelectedRow = SelectedGroup.List[0];
             }

@@ -147,7 +147,7 @@ namespace ItemPMT_Editor.ViewModel.Unit
         {
             int i = 0;
 
-            byte[] data = new byte[Size];
+            byte[] data = new byte[Size + (hasStars ? 1 : 0)];
             Array.Copy(BitConverter.GetBytes(this.ID), 0, data, i, 4);
             i += 4;
 
@@ -165,7 +165,6 @@ namespace ItemPMT_Editor.ViewModel.Unit
             i += 2;
             Array.Copy(BitConverter.GetBytes(this.Reserved1), 0, data, i, 2);
             i += 2;
-            // With hasStars, data has only Size bytes, so writing Stars here overruns the array.
             if (hasStars)
             {
                 data[i++] = Stars;

@@ -7,8 +7,10 @@ using ItemPMT_Editor.ViewModel.Armor;
 using ItemPMT_Editor.ViewModel.Attack_Animation;
 using ItemPMT_Editor.ViewModel.Combination;
 using ItemPMT_Editor.ViewModel.Mag;
+using ItemPMT_Editor.ViewModel.Stat_Boost;
 using ItemPMT_Editor.ViewModel.Tech_Boost;
 using ItemPMT_Editor.ViewModel.Tool;
+using ItemPMT_Editor.ViewModel.Unit;
 using ItemPMT_Editor.ViewModel.Weapon;
 using ItemPMT_Editor.ViewModel.Weapon_Range;
 using Xunit;
@@ -51,6 +53,12 @@ public class TableTests
         Assert.Equal("Brand", saber.Name);
         Assert.Equal((ushort)0x0043, BitConverter.ToUInt16(group.Get(), 12));
         Assert.Equal(2, BitConverter.ToInt32(group.Get(), 0));
+
+        // An empty group can be chosen; no row is selected.
+        ipmt.ArmorVM.SelectedGroup = ipmt.ArmorVM.Group[0];
+        ipmt.ToolVM.SelectedGroup = new ToolGroup(ipmt);
+        Assert.Null(ipmt.ArmorVM.SelectedRow);
+        Assert.Null(ipmt.ToolVM.SelectedRow);
     }
 
     [Fact]
@@ -81,6 +89,12 @@ public class TableTests
         Assert.Equal(20, armor.ReqLevel);
         Assert.Equal("Barrier", armor.Name);
         Assert.Equal(armorData, armor.Get(true));
+
+        byte[] unitData = new byte[UnitPMT.Size + 1];
+        unitData[UnitPMT.Size] = 7;
+        UnitPMT unit = new UnitPMT(ipmt);
+        unit.Set(unitData, true);
+        Assert.Equal(unitData, unit.Get(true));
     }
 
     [Fact]
@@ -123,6 +137,14 @@ public class TableTests
         rangeRow.Set(range);
         Assert.Equal(90u, rangeRow.HAngle);
         Assert.Equal(range, rangeRow.Get());
+
+        // A stat past the end of the stat list is named out of bounds and kept.
+        byte[] stats = { 1, 0x40, 5, 0, 0, 0 };
+        StatBoostPMT statBoost = new StatBoostPMT(ipmt);
+        statBoost.Set(stats);
+        Assert.Equal("ATP+", statBoost.Stat1String);
+        Assert.Equal(C.out_of_bounds, statBoost.Stat2String);
+        Assert.Equal(stats, statBoost.Get());
     }
 
     private static byte[] Combination(uint use, uint equip, uint result)
@@ -170,7 +192,14 @@ public class TableTests
         vm.COrder.Execute(null);
         Assert.Equal(new[] { third, second, first }, vm.List);
         Assert.Equal(new[] { 0, 1, 2 }, vm.List.Select(r => r.Index));
+        Assert.False(vm.CMoveUp.CanExecute(null));
+        Assert.True(vm.CMoveDown.CanExecute(null));
         Assert.Equal(Combination(0x000100, 0x000100, 0x000100).Concat(Combination(0x030000, 0x000100, 0x000100)).Concat(Combination(0x030000, 0x000100, 0x000101)), vm.Get());
+
+        // Loading again replaces the rows.
+        byte[] ordered = vm.Get();
+        vm.Set(ordered);
+        Assert.Equal(ordered, vm.Get());
     }
 
     [Fact]
