@@ -507,9 +507,9 @@ namespace ItemPMT_Editor.ViewModel
                 // 0x030101 and so on.
                 if (ToolVM.Group[i].Index == 0x030100)
                 {
-                    for (j = 0; j < PSOData.TechiniquesList.Count; j++)
+                    for (j = 0; j < PSOData.TechniquesList.Count; j++)
                     {
-                        File.AppendAllText(file, string.Format(item_str, (0x030100 + j), WebUtility.HtmlEncode(PSOData.TechiniquesList[j]), 0));
+                        File.AppendAllText(file, string.Format(item_str, (0x030100 + j), WebUtility.HtmlEncode(PSOData.TechniquesList[j]), 0));
                     }
                 }
                 else
@@ -1564,7 +1564,7 @@ namespace ItemPMT_Editor.ViewModel
 
                 // This marks the start of the 40-byte record that follows: three repeats of class
                 // value, pointer, pointer, then the group count and a pointer back to this record.
-                int magic_sfx_ptr = (int)(ptr + addr);
+                int ptr_sfx_record = (int)(ptr + addr);
                 //Main Segment
                 data = BitConverter.GetBytes(SFXHitVM.Force);
                 Array.Copy(data, 0, newdata, ptr, data.Length);
@@ -1607,11 +1607,11 @@ namespace ItemPMT_Editor.ViewModel
 
                 // The main pointer table points at this (group count, pointer) pair. Set reads the
                 // count through it.
-                int tableSFXptr = ptr;
+                int tbl_sfx_hit = ptr;
                 data = BitConverter.GetBytes(SFXHitVM.GroupCount);
                 Array.Copy(data, 0, newdata, ptr, data.Length);
                 ptr += data.Length;
-                data = BitConverter.GetBytes(magic_sfx_ptr);
+                data = BitConverter.GetBytes(ptr_sfx_record);
                 Array.Copy(data, 0, newdata, ptr, data.Length);
                 ptr += data.Length;
 
@@ -1753,7 +1753,7 @@ namespace ItemPMT_Editor.ViewModel
                 Array.Copy(BitConverter.GetBytes(ptr_sfx_shield + addr), 0, newdata, ptr, 4); ptr += 4;
                 Array.Copy(BitConverter.GetBytes(ptr_tech_use + addr), 0, newdata, ptr, 4); ptr += 4;
                 Array.Copy(BitConverter.GetBytes(tbl_combination + addr), 0, newdata, ptr, 4); ptr += 4;
-                Array.Copy(BitConverter.GetBytes(tableSFXptr + addr), 0, newdata, ptr, 4); ptr += 4;
+                Array.Copy(BitConverter.GetBytes(tbl_sfx_hit + addr), 0, newdata, ptr, 4); ptr += 4;
                 Array.Copy(BitConverter.GetBytes(ptr_tech_boost + addr), 0, newdata, ptr, 4); ptr += 4;
                 Array.Copy(BitConverter.GetBytes(tbl_unwrap + addr), 0, newdata, ptr, 4); ptr += 4;
                 Array.Copy(BitConverter.GetBytes(tbl_unseal + addr), 0, newdata, ptr, 4); ptr += 4;

@@ -47,16 +47,16 @@ namespace ItemPMT_Editor.ViewModel.Armor
         public void Set(byte[] data)
         {
             this.List.Clear();
-            int bitPosition;
+            int offset;
             // Trailing bytes shorter than one record are ignored.
             int count = data.Length / ArmorPMT.Size;
 
-            bitPosition = 0;
+            offset = 0;
             for (int i = 0; i < count; i++)
             {
                 byte[] entryData = new byte[ArmorPMT.Size];
-                Array.Copy(data, bitPosition, entryData, 0, entryData.Length);
-                bitPosition += entryData.Length;
+                Array.Copy(data, offset, entryData, 0, entryData.Length);
+                offset += entryData.Length;
 
                 ArmorPMT entry = new ArmorPMT(this.ipmt);
                 // Index must be set before Set is called, or every ID is counted from 0.
@@ -69,18 +69,18 @@ namespace ItemPMT_Editor.ViewModel.Armor
         }
         public byte[] Get()
         {
-            int bitPosition = 0;
+            int offset = 0;
             int count = this.List.Count;
-            byte[] magArmorData = new byte[ArmorPMT.Size * count];
+            byte[] armorData = new byte[ArmorPMT.Size * count];
 
             for (int i = 0; i < count; i++)
             {
                 byte[] dat = this.List[i].Get(false);
-                Array.Copy(dat, 0, magArmorData, bitPosition, dat.Length);
-                bitPosition += dat.Length;
+                Array.Copy(dat, 0, armorData, offset, dat.Length);
+                offset += dat.Length;
             }
 
-            return magArmorData;
+            return armorData;
         }
     }
 }

@@ -78,10 +78,10 @@ namespace ItemPMT_Editor.ViewModel.Armor {
 					break;
 				case 2:
 					try {
-						byte[] a = Convert.FromBase64String(Clipboard.GetText());
+						byte[] data = Convert.FromBase64String(Clipboard.GetText());
 						// Buffers without the star byte are rejected before Set reads anything.
-						if (a != null && a.Length > ArmorPMT.Size)
-							SelectedRow.Set(a, true);
+						if (data != null && data.Length > ArmorPMT.Size)
+							SelectedRow.Set(data, true);
 						else
 							MessageBox.Show("Row data size doesn't match ArmorPMT data size", "Error", MessageBoxButton.OK, MessageBoxImage.Stop);
 					}

@@ -132,52 +132,52 @@ namespace ItemPMT_Editor.ViewModel.Combination
 
         public void Set(byte[] data)
         {
-            int bitPosition = 0;
+            int offset = 0;
 
             // IDs are stored big-endian in 3 bytes: the bytes 03 02 01 give 0x030201.
-            this.UseItem = ((uint)data[bitPosition++] << 16);
-            this.UseItem += ((uint)data[bitPosition++] << 8);
-            this.UseItem += ((uint)data[bitPosition++]);
-            this.EquipItem = ((uint)data[bitPosition++] << 16);
-            this.EquipItem += ((uint)data[bitPosition++] << 8);
-            this.EquipItem += ((uint)data[bitPosition++]);
-            this.ResultItem = ((uint)data[bitPosition++] << 16);
-            this.ResultItem += ((uint)data[bitPosition++] << 8);
-            this.ResultItem += ((uint)data[bitPosition++]);
+            this.UseItem = ((uint)data[offset++] << 16);
+            this.UseItem += ((uint)data[offset++] << 8);
+            this.UseItem += ((uint)data[offset++]);
+            this.EquipItem = ((uint)data[offset++] << 16);
+            this.EquipItem += ((uint)data[offset++] << 8);
+            this.EquipItem += ((uint)data[offset++]);
+            this.ResultItem = ((uint)data[offset++] << 16);
+            this.ResultItem += ((uint)data[offset++] << 8);
+            this.ResultItem += ((uint)data[offset++]);
 
-            this.MagLevel = data[bitPosition++];
-            this.Grind = data[bitPosition++];
-            this.Level = data[bitPosition++];
-            this.Class.Value = data[bitPosition++];
+            this.MagLevel = data[offset++];
+            this.Grind = data[offset++];
+            this.Level = data[offset++];
+            this.Class.Value = data[offset++];
 
-            this.Reserved1 = data[bitPosition++];
-            this.Reserved2 = data[bitPosition++];
-            this.Reserved3 = data[bitPosition++];
+            this.Reserved1 = data[offset++];
+            this.Reserved2 = data[offset++];
+            this.Reserved3 = data[offset++];
         }
         public byte[] Get()
         {
-            int bitPosition = 0;
+            int offset = 0;
             byte[] data = new byte[Size];
 
             // Only the low 24 bits are written; any higher bits in the ID are dropped.
-            data[bitPosition++] = (byte)((this.UseItem >> 16) & 0xFF);
-            data[bitPosition++] = (byte)((this.UseItem >> 8) & 0xFF);
-            data[bitPosition++] = (byte)((this.UseItem >> 0) & 0xFF);
-            data[bitPosition++] = (byte)((this.EquipItem >> 16) & 0xFF);
-            data[bitPosition++] = (byte)((this.EquipItem >> 8) & 0xFF);
-            data[bitPosition++] = (byte)((this.EquipItem >> 0) & 0xFF);
-            data[bitPosition++] = (byte)((this.ResultItem >> 16) & 0xFF);
-            data[bitPosition++] = (byte)((this.ResultItem >> 8) & 0xFF);
-            data[bitPosition++] = (byte)((this.ResultItem >> 0) & 0xFF);
+            data[offset++] = (byte)((this.UseItem >> 16) & 0xFF);
+            data[offset++] = (byte)((this.UseItem >> 8) & 0xFF);
+            data[offset++] = (byte)((this.UseItem >> 0) & 0xFF);
+            data[offset++] = (byte)((this.EquipItem >> 16) & 0xFF);
+            data[offset++] = (byte)((this.EquipItem >> 8) & 0xFF);
+            data[offset++] = (byte)((this.EquipItem >> 0) & 0xFF);
+            data[offset++] = (byte)((this.ResultItem >> 16) & 0xFF);
+            data[offset++] = (byte)((this.ResultItem >> 8) & 0xFF);
+            data[offset++] = (byte)((this.ResultItem >> 0) & 0xFF);
 
-            data[bitPosition++] = this.MagLevel;
-            data[bitPosition++] = this.Grind;
-            data[bitPosition++] = this.Level;
-            data[bitPosition++] = this.Class.GetByte();
+            data[offset++] = this.MagLevel;
+            data[offset++] = this.Grind;
+            data[offset++] = this.Level;
+            data[offset++] = this.Class.GetByte();
 
-            data[bitPosition++] = this.Reserved1;
-            data[bitPosition++] = this.Reserved2;
-            data[bitPosition++] = this.Reserved3;
+            data[offset++] = this.Reserved1;
+            data[offset++] = this.Reserved2;
+            data[offset++] = this.Reserved3;
 
             return data;
         }
@@ -339,16 +339,16 @@ namespace ItemPMT_Editor.ViewModel.Combination
         public void Set(byte[] data)
         {
             this.List.Clear();
-            int bitPosition;
+            int offset;
             // Trailing bytes shorter than one record are ignored.
             int count = data.Length / CombinationPMT.Size;
 
-            bitPosition = 0;
+            offset = 0;
             for (int i = 0; i < count; i++)
             {
                 byte[] entryData = new byte[CombinationPMT.Size];
-                Array.Copy(data, bitPosition, entryData, 0, entryData.Length);
-                bitPosition += entryData.Length;
+                Array.Copy(data, offset, entryData, 0, entryData.Length);
+                offset += entryData.Length;
 
                 CombinationPMT entry = new CombinationPMT(this.ipmt);
                 // Index is set to the load position, which the move commands rely on.
@@ -359,18 +359,18 @@ namespace ItemPMT_Editor.ViewModel.Combination
         }
         public byte[] Get()
         {
-            int bitPosition = 0;
+            int offset = 0;
             int count = this.List.Count;
-            byte[] magCombinationData = new byte[CombinationPMT.Size * count];
+            byte[] combinationData = new byte[CombinationPMT.Size * count];
 
             for (int i = 0; i < count; i++)
             {
                 byte[] dat = this.List[i].Get();
-                Array.Copy(dat, 0, magCombinationData, bitPosition, dat.Length);
-                bitPosition += dat.Length;
+                Array.Copy(dat, 0, combinationData, offset, dat.Length);
+                offset += dat.Length;
             }
 
-            return magCombinationData;
+            return combinationData;
         }
     }
 }

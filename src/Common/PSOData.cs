@@ -92,7 +92,7 @@ namespace ItemPMT_Editor.Common
         };
 
         /// <summary>The techniques in their number order.</summary>
-        public static List<string> TechiniquesList = new List<string>
+        public static List<string> TechniquesList = new List<string>
         {
             "Foie", "Gifoie", "Rafoie", "Barta", "Gibarta", "Rabarta", "Zonde", "Gizonde", "Razonde",
             "Grants", "Deband", "Jellen", "Zalure", "Shifta", "Ryuker", "Resta", "Anti", "Reverser",

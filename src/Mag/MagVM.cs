@@ -89,7 +89,7 @@ namespace ItemPMT_Editor.ViewModel.Mag
         public void Set(byte[] data)
         {
             this.List.Clear();
-            int bitPosition = 0;
+            int offset = 0;
             // Integer division drops any trailing bytes shorter than one record; they are neither
             // loaded nor written back.
             int magCount = data.Length / MagPMT.Size;
@@ -97,8 +97,8 @@ namespace ItemPMT_Editor.ViewModel.Mag
             for (int i = 0; i < magCount; i++)
             {
                 byte[] magData = new byte[MagPMT.Size];
-                Array.Copy(data, bitPosition, magData, 0, magData.Length);
-                bitPosition += magData.Length;
+                Array.Copy(data, offset, magData, 0, magData.Length);
+                offset += magData.Length;
 
                 MagPMT mag = new MagPMT(this.ipmt);
                 // The ID uses the same formula as ReIndex, so freshly loaded rows and re-indexed
@@ -110,7 +110,7 @@ namespace ItemPMT_Editor.ViewModel.Mag
         }
         public byte[] Get()
         {
-            int bitPosition = 0;
+            int offset = 0;
             int count = this.List.Count;
             // Assumes every row's Get returns exactly MagPMT.Size bytes; a longer record would
             // overrun this buffer.
@@ -119,8 +119,8 @@ namespace ItemPMT_Editor.ViewModel.Mag
             for (int i = 0; i < count; i++)
             {
                 byte[] dat = this.List[i].Get();
-                Array.Copy(dat, 0, magData, bitPosition, dat.Length);
-                bitPosition += dat.Length;
+                Array.Copy(dat, 0, magData, offset, dat.Length);
+                offset += dat.Length;
             }
 
             return magData;

@@ -37,12 +37,12 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
         /// </summary>
         public void Set(byte[] data)
         {
-            int bitPosition = 0;
+            int offset = 0;
             for (int i = 0; i < Mag_Feed.MagFeedGroup.PMTCount; i++)
             {
                 byte[] entryData = new byte[Mag_Feed.MagFeedPMT.Size];
-                Array.Copy(data, bitPosition, entryData, 0, entryData.Length);
-                bitPosition += entryData.Length;
+                Array.Copy(data, offset, entryData, 0, entryData.Length);
+                offset += entryData.Length;
 
                 MagFeedPMT entry = new MagFeedPMT();
                 entry.Set(entryData);
@@ -51,7 +51,7 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
         }
         public byte[] Get()
         {
-            int bitPosition = 0;
+            int offset = 0;
             int count = this.List.Count;
             // The buffer is sized from PMTCount, not List.Count: fewer entries leave trailing
             // zeros, and more than 11 would overflow the copy.
@@ -60,8 +60,8 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
             for (int i = 0; i < count; i++)
             {
                 byte[] dat = this.List[i].Get();
-                Array.Copy(dat, 0, magFeedData, bitPosition, dat.Length);
-                bitPosition += dat.Length;
+                Array.Copy(dat, 0, magFeedData, offset, dat.Length);
+                offset += dat.Length;
             }
 
             return magFeedData;
@@ -137,35 +137,35 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
 
         public void Set(byte[] data)
         {
-            int bitPosition = 0;
+            int offset = 0;
 
             // Each byte is read as signed, so 0xFF loads as -1 and 0x80 as -128.
-            this.Def = (sbyte)data[bitPosition++];
-            this.Pow = (sbyte)data[bitPosition++];
-            this.Dex = (sbyte)data[bitPosition++];
-            this.Mind = (sbyte)data[bitPosition++];
-            this.IQ = (sbyte)data[bitPosition++];
-            this.Sync = (sbyte)data[bitPosition++];
-            this.Reserved1 = (sbyte)data[bitPosition++];
-            this.Reserved2 = (sbyte)data[bitPosition++];
+            this.Def = (sbyte)data[offset++];
+            this.Pow = (sbyte)data[offset++];
+            this.Dex = (sbyte)data[offset++];
+            this.Mind = (sbyte)data[offset++];
+            this.IQ = (sbyte)data[offset++];
+            this.Sync = (sbyte)data[offset++];
+            this.Reserved1 = (sbyte)data[offset++];
+            this.Reserved2 = (sbyte)data[offset++];
         }
         public byte[] Get()
         {
-            int bitPosition = 0;
-            byte[] unitData = new byte[Mag_Feed.MagFeedPMT.Size];
+            int offset = 0;
+            byte[] feedData = new byte[Mag_Feed.MagFeedPMT.Size];
 
             // Casting back to byte reverses the signed read, so -1 is written as 0xFF and values
             // round-trip unchanged.
-            unitData[bitPosition++] = (byte)this.Def;
-            unitData[bitPosition++] = (byte)this.Pow;
-            unitData[bitPosition++] = (byte)this.Dex;
-            unitData[bitPosition++] = (byte)this.Mind;
-            unitData[bitPosition++] = (byte)this.IQ;
-            unitData[bitPosition++] = (byte)this.Sync;
-            unitData[bitPosition++] = (byte)this.Reserved1;
-            unitData[bitPosition++] = (byte)this.Reserved2;
+            feedData[offset++] = (byte)this.Def;
+            feedData[offset++] = (byte)this.Pow;
+            feedData[offset++] = (byte)this.Dex;
+            feedData[offset++] = (byte)this.Mind;
+            feedData[offset++] = (byte)this.IQ;
+            feedData[offset++] = (byte)this.Sync;
+            feedData[offset++] = (byte)this.Reserved1;
+            feedData[offset++] = (byte)this.Reserved2;
 
-            return unitData;
+            return feedData;
         }
         /// <summary>
         /// The reserved bytes and Name are left out of this text form.
@@ -214,14 +214,14 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
         public void Set(byte[] data)
         {
             this.Group.Clear();
-            int bitPosition = 0;
+            int offset = 0;
 
             // Always reads exactly 8 groups; data shorter than 704 bytes makes Array.Copy throw.
             for (int i = 0; i < Mag_Feed.MagFeedVM.Size; i++)
             {
                 byte[] groupData = new byte[Mag_Feed.MagFeedGroup.PMTCount * Mag_Feed.MagFeedPMT.Size];
-                Array.Copy(data, bitPosition, groupData, 0, groupData.Length);
-                bitPosition += groupData.Length;
+                Array.Copy(data, offset, groupData, 0, groupData.Length);
+                offset += groupData.Length;
 
                 Mag_Feed.MagFeedGroup magFeedGroup = new Mag_Feed.MagFeedGroup();
                 // Index is the group's position in the file and is not updated if the groups are
@@ -237,16 +237,16 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
         }
         public byte[] Get()
         {
-            int bitPosition;
+            int offset;
             byte[] magFeedData = new byte[Mag_Feed.MagFeedVM.Size * Mag_Feed.MagFeedGroup.PMTCount * Mag_Feed.MagFeedPMT.Size];
 
-            bitPosition = 0;
+            offset = 0;
             // Writes exactly 8 groups; Group must hold at least 8 or the indexer throws.
             for (int i = 0; i < Mag_Feed.MagFeedVM.Size; i++)
             {
                 byte[] dat = this.Group[i].Get();
-                Array.Copy(dat, 0, magFeedData, bitPosition, dat.Length);
-                bitPosition += dat.Length;
+                Array.Copy(dat, 0, magFeedData, offset, dat.Length);
+                offset += dat.Length;
             }
 
             return magFeedData;

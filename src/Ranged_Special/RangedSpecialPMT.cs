@@ -74,10 +74,10 @@ namespace ItemPMT_Editor.ViewModel.Ranged_Special
         public void Set(byte[] data)
         {
             int i = 0;
-            ushort tmp = 0;
-            tmp += (ushort)(data[i++] << 8);
-            tmp += (data[i++]);
-            WeaponID = tmp;
+            ushort id = 0;
+            id += (ushort)(data[i++] << 8);
+            id += (data[i++]);
+            WeaponID = id;
             Range = data[i++];
             Type = data[i++];
         }

@@ -89,9 +89,9 @@ namespace ItemPMT_Editor.ViewModel.Tech_Boost
                 {
                     Tech1String = C.None;
                 }
-                else if (PSOData.TechiniquesList.Count > (Tech1 - 1))
+                else if (PSOData.TechniquesList.Count > (Tech1 - 1))
                 {
-                    Tech1String = PSOData.TechiniquesList[Tech1 - 1].Trim();
+                    Tech1String = PSOData.TechniquesList[Tech1 - 1].Trim();
                 }
                 else
                 {
@@ -112,10 +112,10 @@ namespace ItemPMT_Editor.ViewModel.Tech_Boost
                 {
                     Tech2String = C.None;
                 }
-                else if (PSOData.TechiniquesList.Count > (Tech2 - 1))
+                else if (PSOData.TechniquesList.Count > (Tech2 - 1))
 
                 {
-                    Tech2String = PSOData.TechiniquesList[Tech2 - 1].Trim();
+                    Tech2String = PSOData.TechniquesList[Tech2 - 1].Trim();
                 }
                 else
                 {
@@ -136,9 +136,9 @@ namespace ItemPMT_Editor.ViewModel.Tech_Boost
                 {
                     Tech3String = C.None;
                 }
-                else if (PSOData.TechiniquesList.Count > (Tech3 - 1))
+                else if (PSOData.TechniquesList.Count > (Tech3 - 1))
                 {
-                    Tech3String = PSOData.TechiniquesList[Tech3 - 1].Trim();
+                    Tech3String = PSOData.TechniquesList[Tech3 - 1].Trim();
                 }
                 else
                 {

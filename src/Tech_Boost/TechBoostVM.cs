@@ -78,13 +78,13 @@ namespace ItemPMT_Editor.ViewModel.Tech_Boost
             CBList = new ObservableCollection<string>();
 
             CBList.Add(C.None);
-            // The number of choices comes from Unitxt[5]. Names are taken from TechiniquesList and
+            // The number of choices comes from Unitxt[5]. Names are taken from TechniquesList and
             // filled in as out of bounds where that list is shorter.
             for (int i = 0; i < ipmt.pso.Unitxt[5].Count; i++)
             {
-                if (PSOData.TechiniquesList.Count > i)
+                if (PSOData.TechniquesList.Count > i)
                 {
-                    CBList.Add(PSOData.TechiniquesList[i]);
+                    CBList.Add(PSOData.TechniquesList[i]);
                 }
                 else
                 {

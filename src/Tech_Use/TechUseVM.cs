@@ -65,9 +65,9 @@ namespace ItemPMT_Editor.ViewModel.Tech_Use
                 List.Add(obj);
 
                 // Set the name
-                if (PSOData.TechiniquesList.Count > i)
+                if (PSOData.TechniquesList.Count > i)
                 {
-                    List[i].Name = PSOData.TechiniquesList[i];
+                    List[i].Name = PSOData.TechniquesList[i];
                 }
                 else
                 {

@@ -68,13 +68,13 @@ namespace ItemPMT_Editor.ViewModel.Unwrap
         public void Set(byte[] data)
         {
             int i = 0;
-            UInt32 ltemp = 0;
+            uint id = 0;
 
             // The ID is stored big-endian in 3 bytes: bytes 01 03 00 read as 0x010300.
-            ltemp += (UInt32)data[i++] << 16;
-            ltemp += (UInt32)data[i++] << 8;
-            ltemp += (UInt32)data[i++];
-            ItemID = ltemp;
+            id += (UInt32)data[i++] << 16;
+            id += (UInt32)data[i++] << 8;
+            id += (UInt32)data[i++];
+            ItemID = id;
 
             Chance = data[i++];
         }
