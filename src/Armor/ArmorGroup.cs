@@ -38,20 +38,19 @@ namespace ItemPMT_Editor.ViewModel.Armor
         {
             for (int i = 0; i < this.List.Count; i++)
             {
-                // The sum is computed in ulong and then truncated to uint, so it wraps instead of
+                // The sum is computed in long and then truncated to uint, so it wraps instead of
                 // throwing.
-                this.List[i].ItemID = (uint)((ulong)this.Index + (ulong)i);
+                this.List[i].ItemID = (uint)(this.Index + i);
             }
         }
 
         public void Set(byte[] data)
         {
             this.List.Clear();
-            int offset;
+            int offset = 0;
             // Trailing bytes shorter than one record are ignored.
             int count = data.Length / ArmorPMT.Size;
 
-            offset = 0;
             for (int i = 0; i < count; i++)
             {
                 byte[] entryData = new byte[ArmorPMT.Size];
@@ -60,7 +59,7 @@ namespace ItemPMT_Editor.ViewModel.Armor
 
                 ArmorPMT entry = new ArmorPMT(this.ipmt);
                 // Index must be set before Set is called, or every ID is counted from 0.
-                entry.ItemID = (uint)((ulong)this.Index + (ulong)i);
+                entry.ItemID = (uint)(this.Index + i);
                 // Set and Get both pass false; keep them paired or the record layout read will
                 // differ from the one written.
                 entry.Set(entryData, false);

@@ -339,11 +339,10 @@ namespace ItemPMT_Editor.ViewModel.Combination
         public void Set(byte[] data)
         {
             this.List.Clear();
-            int offset;
+            int offset = 0;
             // Trailing bytes shorter than one record are ignored.
             int count = data.Length / CombinationPMT.Size;
 
-            offset = 0;
             for (int i = 0; i < count; i++)
             {
                 byte[] entryData = new byte[CombinationPMT.Size];

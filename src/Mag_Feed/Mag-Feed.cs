@@ -38,9 +38,9 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
         public void Set(byte[] data)
         {
             int offset = 0;
-            for (int i = 0; i < Mag_Feed.MagFeedGroup.PMTCount; i++)
+            for (int i = 0; i < MagFeedGroup.PMTCount; i++)
             {
-                byte[] entryData = new byte[Mag_Feed.MagFeedPMT.Size];
+                byte[] entryData = new byte[MagFeedPMT.Size];
                 Array.Copy(data, offset, entryData, 0, entryData.Length);
                 offset += entryData.Length;
 
@@ -55,7 +55,7 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
             int count = this.List.Count;
             // The buffer is sized from PMTCount, not List.Count: fewer entries leave trailing
             // zeros, and more than 11 would overflow the copy.
-            byte[] magFeedData = new byte[Mag_Feed.MagFeedGroup.PMTCount * Mag_Feed.MagFeedPMT.Size];
+            byte[] magFeedData = new byte[MagFeedGroup.PMTCount * MagFeedPMT.Size];
 
             for (int i = 0; i < count; i++)
             {
@@ -152,7 +152,7 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
         public byte[] Get()
         {
             int offset = 0;
-            byte[] feedData = new byte[Mag_Feed.MagFeedPMT.Size];
+            byte[] feedData = new byte[MagFeedPMT.Size];
 
             // Casting back to byte reverses the signed read, so -1 is written as 0xFF and values
             // round-trip unchanged.
@@ -208,7 +208,7 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
         public MagFeedVM(ItemPMT ipmt)
         {
             this.ipmt = ipmt;
-            this.Group = new System.Collections.ObjectModel.ObservableCollection<Mag_Feed.MagFeedGroup>();
+            this.Group = new ObservableCollection<MagFeedGroup>();
         }
 
         public void Set(byte[] data)
@@ -217,13 +217,13 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
             int offset = 0;
 
             // Always reads exactly 8 groups; data shorter than 704 bytes makes Array.Copy throw.
-            for (int i = 0; i < Mag_Feed.MagFeedVM.Size; i++)
+            for (int i = 0; i < MagFeedVM.Size; i++)
             {
-                byte[] groupData = new byte[Mag_Feed.MagFeedGroup.PMTCount * Mag_Feed.MagFeedPMT.Size];
+                byte[] groupData = new byte[MagFeedGroup.PMTCount * MagFeedPMT.Size];
                 Array.Copy(data, offset, groupData, 0, groupData.Length);
                 offset += groupData.Length;
 
-                Mag_Feed.MagFeedGroup magFeedGroup = new Mag_Feed.MagFeedGroup();
+                MagFeedGroup magFeedGroup = new MagFeedGroup();
                 // Index is the group's position in the file and is not updated if the groups are
                 // reordered.
                 magFeedGroup.Index = (uint)i;
@@ -237,12 +237,11 @@ namespace ItemPMT_Editor.ViewModel.Mag_Feed
         }
         public byte[] Get()
         {
-            int offset;
-            byte[] magFeedData = new byte[Mag_Feed.MagFeedVM.Size * Mag_Feed.MagFeedGroup.PMTCount * Mag_Feed.MagFeedPMT.Size];
+            int offset = 0;
+            byte[] magFeedData = new byte[MagFeedVM.Size * MagFeedGroup.PMTCount * MagFeedPMT.Size];
 
-            offset = 0;
             // Writes exactly 8 groups; Group must hold at least 8 or the indexer throws.
-            for (int i = 0; i < Mag_Feed.MagFeedVM.Size; i++)
+            for (int i = 0; i < MagFeedVM.Size; i++)
             {
                 byte[] dat = this.Group[i].Get();
                 Array.Copy(dat, 0, magFeedData, offset, dat.Length);

@@ -153,7 +153,6 @@ namespace ItemPMT_Editor.ViewModel.Sale
             int offset = 0;
             byte[] ret = new byte[SalePMT.Size * 4];
 
-            offset = 0;
             Array.Copy(BitConverter.GetBytes(Armor), 0, ret, offset, sizeof(float));
             offset += sizeof(float);
             Array.Copy(BitConverter.GetBytes(Shield), 0, ret, offset, sizeof(float));

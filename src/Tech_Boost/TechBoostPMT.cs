@@ -265,21 +265,21 @@ namespace ItemPMT_Editor.ViewModel.Tech_Boost
             offset++;
             // Converts the percentage back, so 125 becomes 1.25f. Any precision finer than 0.01 in
             // the original float is lost.
-            Array.Copy(BitConverter.GetBytes((float)Math.Round((float)(Boost1 / 100f), 3, MidpointRounding.AwayFromZero)), 0, ret, offset, sizeof(float));
+            Array.Copy(BitConverter.GetBytes((float)Math.Round(Boost1 / 100f, 3, MidpointRounding.AwayFromZero)), 0, ret, offset, sizeof(float));
             offset += sizeof(float);
 
             ret[offset++] = (byte)(Tech2 - 1);
             ret[offset++] = Pierce2;
             offset++;
             offset++;
-            Array.Copy(BitConverter.GetBytes((float)Math.Round((float)(Boost2 / 100f), 3, MidpointRounding.AwayFromZero)), 0, ret, offset, sizeof(float));
+            Array.Copy(BitConverter.GetBytes((float)Math.Round(Boost2 / 100f, 3, MidpointRounding.AwayFromZero)), 0, ret, offset, sizeof(float));
             offset += sizeof(float);
 
             ret[offset++] = (byte)(Tech3 - 1);
             ret[offset++] = Pierce3;
             offset++;
             offset++;
-            Array.Copy(BitConverter.GetBytes((float)Math.Round((float)(Boost3 / 100f), 3, MidpointRounding.AwayFromZero)), 0, ret, offset, sizeof(float));
+            Array.Copy(BitConverter.GetBytes((float)Math.Round(Boost3 / 100f, 3, MidpointRounding.AwayFromZero)), 0, ret, offset, sizeof(float));
             offset += sizeof(float);
 
             return ret;

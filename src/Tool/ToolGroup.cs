@@ -49,8 +49,7 @@ namespace ItemPMT_Editor.ViewModel.Tool
         {
             // The record count comes from the data length. Extra bytes are ignored.
             int count = data.Length / ToolPMT.Size;
-            int i;
-            i = 0;
+            int i = 0;
             for (int x = 0; x < count; x++)
             {
                 byte[] subdata = new byte[ToolPMT.Size];

@@ -91,8 +91,7 @@ namespace ItemPMT_Editor.ViewModel.Unit
             this.List.Clear();
             // Units here are read without stars, 20 bytes each. Leftover bytes are ignored.
             int count = data.Length / UnitPMT.Size;
-            int i;
-            i = 0;
+            int i = 0;
             for (int x = 0; x < count; x++)
             {
                 byte[] subdata = new byte[UnitPMT.Size];

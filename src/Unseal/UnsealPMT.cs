@@ -51,7 +51,7 @@ namespace ItemPMT_Editor.ViewModel.Unseal
             data[i++] = (byte)((ItemID >> 16) & 0xFF);
             data[i++] = (byte)((ItemID >> 8) & 0xFF);
             data[i++] = (byte)((ItemID >> 0) & 0xFF);
-            data[i++] = (byte)Reserved;
+            data[i++] = Reserved;
             return data;
         }
     }

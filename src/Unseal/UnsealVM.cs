@@ -30,8 +30,7 @@ namespace ItemPMT_Editor.ViewModel.Unseal
             this.List.Clear();
             // Any partial record at the end is dropped.
             int count = data.Length / UnsealPMT.Size;
-            int i;
-            i = 0;
+            int i = 0;
             for (int x = 0; x < count; x++)
             {
                 byte[] subdata = new byte[UnsealPMT.Size];

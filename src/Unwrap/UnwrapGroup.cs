@@ -79,8 +79,7 @@ namespace ItemPMT_Editor.ViewModel.Unwrap
         {
             // Trailing bytes that do not fill a whole record are ignored.
             int count = data.Length / UnwrapPMT.Size;
-            int i;
-            i = 0;
+            int i = 0;
             for (int x = 0; x < count; x++)
             {
                 byte[] subdata = new byte[UnwrapPMT.Size];
