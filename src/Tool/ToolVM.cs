@@ -62,7 +62,7 @@ namespace ItemPMT_Editor.ViewModel.Tool
         #endregion
 
         /// <summary>
-        /// Throws if the selected group has no rows, because List[0] is read unchecked.
+        /// Selects the first row of the new group. An empty group leaves the previous row selected.
         /// </summary>
         private void SelectedGroupChanged()
         {

@@ -108,14 +108,14 @@ namespace ItemPMT_Editor.ViewModel.Unwrap
         }
 
         /// <summary>
-        /// Group IDs are consecutive from 201984 in list order.
+        /// Group IDs are consecutive from 0x031500 in list order, so the second group gets
+        /// 0x031501.
         /// </summary>
         public void ReIndex()
         {
             for (int x = 0; x < Group.Count; x++)
             {
-                // 201984 is 0x031500, so the second group gets 0x031501.
-                Group[x].ID = (uint)(201984 + x);
+                Group[x].ID = (uint)(0x031500 + x);
             }
         }
         #endregion
